@@ -1,0 +1,53 @@
+using UnityEngine;
+
+namespace Analytics
+{
+	    /// <summary>
+	    /// Lazily finds an existing component or creates a persistent GameObject to hold one.
+	    /// </summary>
+	    public class MonoSingleton<T> : MonoBehaviour where T : MonoBehaviour
+	{
+		private static T s_Instance;
+		private static bool s_IsDestroyed = false;
+	
+		public static T Instance
+		{
+			get
+			{
+
+				// Once any instance has been destroyed, Instance returns null for the rest of the
+				// session, even during shutdown.
+				if (s_IsDestroyed)
+				{
+					return null;
+				}
+
+                if (s_Instance == null)
+                {
+					s_Instance = FindObjectOfType(typeof(T)) as T;
+					if (s_Instance == null)
+	                {
+		                GameObject go = new GameObject (typeof(T).Name);
+		                DontDestroyOnLoad (go);
+		                s_Instance = go.AddComponent(typeof(T)) as T;
+	
+	                }
+				}
+	
+	
+				return s_Instance;
+			}
+		}
+	
+		protected virtual void OnDestroy()
+		{
+			if (s_Instance)
+			{
+				Destroy(s_Instance);
+			}
+	
+			s_Instance = null;
+			s_IsDestroyed = true;
+		}
+	}
+}
