@@ -50,6 +50,28 @@ public class CamerControl : MonoBehaviour
 
 
 
+    /// <summary>
+    /// Makes a feed for the front and for the rear camera (an empty name where the device has
+    /// none) and plays the front one when isForward, else the rear one.
+    /// </summary>
+    void Start()
+    {
+        devices = WebCamTexture.devices;
+        string frontName = string.Empty;
+        string rearName = string.Empty;
+        for (int i = 0; i < devices.Length; i++)
+        {
+            if (devices[i].isFrontFacing)
+                frontName = devices[i].name;
+            else
+                rearName = devices[i].name;
+        }
+        frontWebcamTexture = new WebCamTexture(frontName);
+        rearWebcamTexture = new WebCamTexture(rearName);
+        activeCam = isForward ? frontWebcamTexture : rearWebcamTexture;
+        PlayCamera();
+    }
+
     void PlayCamera()
     {
         if (activeCam != null)

@@ -162,6 +162,7 @@ public class FeedController : MonoBehaviour
     #region Click
 
     public void FoodClick(int _foodId,int _price,int _exp) {
+        currentSelectFoodId = _foodId;
         UnlockPanel.SetActive(false);
         // Coins are only taken when the balance covers the price; otherwise a way to earn coins is
         // offered.
