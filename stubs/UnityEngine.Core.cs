@@ -95,6 +95,7 @@ namespace UnityEngine
         }
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
+        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>()
         {
             if (!activeInHierarchy) return default(T);
@@ -224,10 +225,11 @@ namespace UnityEngine
         /// <summary>Runs an action at the start of the next frame (a load that completes later).</summary>
         public static void Later(Action action) { nextFrame.Add(action); }
 
-        /// <summary>Destroys every object and clears the clock, input and saved state of the world.</summary>
+        /// <summary>A fresh start, as a new run of the app: the world is dropped without its scripts hearing of it.</summary>
         public static void Reset()
         {
-            foreach (var go in world.ToList()) DestroyNow(go);
+            foreach (var go in world) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
+            DG.Tweening.DOTween.tweens.Clear();
             world.Clear(); behaviours.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroy.Clear(); nextFrame.Clear();
             Time.time = 0; fixedTime = 0; Time.frameCount = 0;
             Input.Reset();

@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests : GameTest
+{
+    [Fact]
+    public void FreshStartFillsTheBarShowsTheInterstitialAndLoadsTheBirthScene()
+    {
+        Host.Start(PrefsPath);
+        Host.Wait(1);
+        float fill = Find("ProgressBar").GetComponent<UnityEngine.UI.Image>().fillAmount;
+        Assert.InRange(fill, 0.3f, 0.7f);
+        Assert.Equal("Loading", SceneManager.activeScene);
+        Host.Wait(2);
+        string printed = Printed();
+        Assert.Contains("flurry: session YOUR_FLURRY_ANDROID_KEY_DRAGON", printed);
+        Assert.Contains("ad: interstitial", printed);
+        Assert.Equal("BornScene", SceneManager.activeScene);
+    }
+
+    [Fact]
+    public void WithANamedPetItLoadsTheARScene()
+    {
+        Launch(() => PlayerPrefsKey.HaveSetPet = true);
+        Assert.Equal("ARScene", SceneManager.activeScene);
+    }
+}
