@@ -233,6 +233,7 @@ namespace UnityEngine
             world.Clear(); behaviours.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroy.Clear(); nextFrame.Clear();
             Time.time = 0; fixedTime = 0; Time.frameCount = 0;
             Input.Reset();
+            SceneManagement.SceneManager.Reset();
         }
 
         /// <summary>One frame: Start, FixedUpdates due, Update, coroutines, invokes, tweens, end of frame, destroys.</summary>

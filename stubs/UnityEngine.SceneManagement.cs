@@ -43,6 +43,8 @@ namespace UnityEngine.SceneManagement
             return loading;
         }
 
+        internal static void Reset() { pending = null; loading = null; activeScene = null; }
+
         internal static void EndFrame()
         {
             if (loading != null)
