@@ -12,13 +12,13 @@ public class AdsManager : Singleton<AdsManager>
     string bannerUnitId = string.Empty;
 
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake runs as the component is added, before the first ad request
+    void Awake()
     {
         #region
 
         // The ad unit IDs depend on the app identifier, so one build serves every edition. Unknown
-        // identifiers fall back to the first edition's IDs. Any request made before Start runs
+        // identifiers fall back to the first edition's IDs. Any request made before Awake runs
         // uses empty IDs.
         if (Application.identifier.CompareTo("com.laugh.ar.dragon") == 0)
         {
