@@ -64,8 +64,8 @@ public static class Prefabs
         sounds.Pars = new[] { fire };
         Box("Head", go.transform, new Vector3(0, 0.45f, 0), new Vector3(0.25f, 0.2f, 0.25f), "Player");
         Box("Belly", go.transform, new Vector3(0, 0.22f, 0), new Vector3(0.3f, 0.24f, 0.3f), "Player");
-        Box("LeftFeet", go.transform, new Vector3(-0.1f, 0.04f, 0), new Vector3(0.1f, 0.08f, 0.1f), "Player");
-        Box("RightFeet", go.transform, new Vector3(0.1f, 0.04f, 0), new Vector3(0.1f, 0.08f, 0.1f), "Player");
+        Box("LeftFeet", go.transform, new Vector3(-0.1f, 0.04f, 0.1f), new Vector3(0.1f, 0.08f, 0.1f), "Player");
+        Box("RightFeet", go.transform, new Vector3(0.1f, 0.04f, 0.1f), new Vector3(0.1f, 0.08f, 0.1f), "Player");
     }
 
     /// <summary>The AR pet root: the model loads under "Parent" from the saved skin.</summary>
