@@ -242,6 +242,7 @@ public class FeedController : MonoBehaviour
 
         // The food is removed after 8 seconds if it is still flying, so a missed throw never
         // lingers.
+        CancelInvoke("DestoryFood");
         Invoke("DestoryFood", 8);
     }
 
