@@ -298,9 +298,9 @@ public class PlayerPrefsKey : MonoBehaviour {
     {
         int time = GetTrainTime();
         Debug.Log("time == " + time);
-        // Zero or below means the cooldown ended or no usable record exists; the >= check also
+        // Zero or below means the cooldown ended or no usable record exists; the > check also
         // covers clock changes.
-        if (time >= TrainCDTime*60 || time <= 0)
+        if (time > TrainCDTime*60 || time <= 0)
         {
             return true;
         }
