@@ -821,11 +821,11 @@ public class UIShop : MonoBehaviour
         if (loadType == PetLoadType.Prefab)
         {
             // Reloading replaces the pet object, so the dress references are fetched again.
-            // PetGlassesPos is not refreshed here.
             reLoadPetScript.ReLoadPet(path);
             GameObject Pet = PlayerManager.Instance.Player;
             PetDress = Pet.GetComponentInChildren<PetDressControl>();
             PetHatPos = PetDress.HatPos;
+            PetGlassesPos = PetDress.IsHasGlassPos ? PetDress.GlassPos : null;
         }
     }
 }
