@@ -20,9 +20,11 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void WithANamedPetItLoadsTheARScene()
+    public void ASecondStartWithTheSavedPrefsOfANamedPetLoadsTheARScene()
     {
         Launch(() => PlayerPrefsKey.HaveSetPet = true);
+        Host.Quit();
+        Launch();
         Assert.Equal("ARScene", SceneManager.activeScene);
     }
 }
