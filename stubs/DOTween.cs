@@ -10,7 +10,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Linear, OutQuad, OutBounce }
+    public enum Ease { OutQuad, OutBounce }
     public enum AxisConstraint { None }
     public enum PathType { Linear }
     public enum PathMode { Full3D }
@@ -62,7 +62,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return t;
                 case Ease.OutBounce:
                     if (t < 1 / 2.75f) return 7.5625f * t * t;
                     if (t < 2 / 2.75f) { t -= 1.5f / 2.75f; return 7.5625f * t * t + 0.75f; }

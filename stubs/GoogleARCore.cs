@@ -5,8 +5,7 @@ using UnityEngine;
 
 namespace GoogleARCore
 {
-    [System.Flags]
-    public enum TrackableHitFlags { None = 0, PlaneWithinPolygon = 1, FeaturePointWithSurfaceNormal = 2 }
+    public enum TrackableHitFlags { PlaneWithinPolygon = 1 }
 
     public struct TrackableHit
     {

@@ -128,7 +128,6 @@ namespace UnityEngine
             get { return isEnabled; }
             set { if (isEnabled == value) return; isEnabled = value; Engine.Refresh(gameObject); }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && gameObject.activeInHierarchy; } }
     }
 
     public class Coroutine
@@ -231,7 +230,7 @@ namespace UnityEngine
             foreach (var go in world) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             DG.Tweening.DOTween.tweens.Clear();
             world.Clear(); behaviours.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroy.Clear(); nextFrame.Clear();
-            Time.time = 0; fixedTime = 0; Time.frameCount = 0;
+            Time.time = 0; fixedTime = 0;
             Input.Reset();
             SceneManagement.SceneManager.Reset();
         }
@@ -240,7 +239,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.time += Time.deltaTime;
-            Time.frameCount++;
             foreach (var a in nextFrame.ToList()) { nextFrame.Remove(a); a(); }
             RunStarts();
             while (fixedTime + Time.fixedDeltaTime <= Time.time + 1e-5f)

@@ -71,7 +71,6 @@ namespace UnityEngine
         float rateMin = 10, rateMax = 10;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
         public EmissionModule emission { get { return new EmissionModule(this); } }
 
         public struct MinMaxCurve
@@ -114,7 +113,6 @@ namespace UnityEngine
     {
         readonly Vector3[] positions = new Vector3[2];
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-        public Vector3 GetPosition(int index) { return positions[index]; }
     }
 
     public class TextMesh : Component
@@ -179,9 +177,8 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture;
         public Sprite(string name) { this.name = name; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite("Capture") { texture = texture }; }
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite("Capture"); }
     }
 
     public struct WebCamDevice

@@ -15,16 +15,11 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get { return 1f / 60; } }
         public static float fixedDeltaTime { get { return 0.02f; } }
-        public static int frameCount { get; internal set; }
     }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
         public int fingerId;
-        public Vector2 position;
-        public TouchPhase phase;
     }
 
     public class Gyroscope
@@ -70,11 +65,7 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && pressed; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && released; }
         public static int touchCount { get { return pressed || released ? 1 : 0; } }
-        public static Touch GetTouch(int index)
-        {
-            var phase = released ? TouchPhase.Ended : !wasPressed ? TouchPhase.Began : TouchPhase.Moved;
-            return new Touch { fingerId = index, position = mousePosition, phase = phase };
-        }
+        public static Touch GetTouch(int index) { return new Touch { fingerId = index }; }
 
         /// <summary>Pointer movement this frame in pixels.</summary>
         public static float GetAxis(string axisName)
@@ -145,7 +136,6 @@ namespace UnityEngine
         static string Unescape(string s) { return s.Replace("\\t", "\t").Replace("\\n", "\n").Replace("\\\\", "\\"); }
 
         public static void DeleteAll() { values.Clear(); }
-        public static bool HasKey(string key) { return values.ContainsKey(key); }
         public static int GetInt(string key, int defaultValue = 0) { return values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0) { return values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
