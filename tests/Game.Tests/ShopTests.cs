@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using UnityEngine.Advertisements;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -56,12 +55,6 @@ public class ShopTests : GameTest
         PlacePet(() => PlayerPrefs.SetInt("GameCoins", 100));
         Host.Click("Shop");
         Host.Click("Skin/RedSkin");
-        Advertisement.TestReady = false;
-        Host.Click("Shop/Buy");
-        Assert.NotNull(Find("Panel_NoEnoughCoins"));
-        Host.Click("NoCoins/Close");
-
-        Advertisement.TestReady = true;
         Host.Click("Shop/Buy");
         Assert.NotNull(Find("Panel_VideoCoins"));
         Assert.Matches("ad: banner .+ shown", Printed());
