@@ -59,9 +59,11 @@ public static class Prefabs
         controller.ActionClips = new AudioClip[8];
         for (int i = 0; i < 8; i++) controller.ActionClips[i] = Clip("PetTouch" + (i + 1));
         var sounds = go.AddComponent<PetSoundCall>();
-        sounds.Clips = new[] { Clip("PetRoar"), Clip("PetYawn") };
+        sounds.Clips = new[] { Clip("PetRoar") };
         sounds.EffectClips = new[] { Clip("PetFireBreath") };
         sounds.Pars = new[] { fire };
+        animator.AddEvent("EnterTouch", "PlayActionAudio", 0);
+        animator.AddEvent("Fly", "PlayEffect", 0);
         Box("Head", go.transform, new Vector3(0, 0.45f, 0), new Vector3(0.25f, 0.2f, 0.25f), "Player");
         Box("Belly", go.transform, new Vector3(0, 0.22f, 0), new Vector3(0.3f, 0.24f, 0.3f), "Player");
         Box("LeftFeet", go.transform, new Vector3(-0.1f, 0.04f, 0.1f), new Vector3(0.1f, 0.08f, 0.1f), "Player");

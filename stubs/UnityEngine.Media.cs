@@ -1,5 +1,5 @@
 // Stand-in for Unity's animation, audio, particles, renderers, textures and webcams. Not the real
-// engine: nothing is drawn or heard; the Animator keeps its parameters, sounds played are printed,
+// engine: nothing is drawn or heard; the Animator keeps its parameters and runs its clips' events, sounds played are printed,
 // particles keep their emission, a screen capture is a blank image and the device has a front and
 // a back camera.
 using System;
@@ -18,7 +18,9 @@ namespace UnityEngine
 
     /// <summary>
     /// Keeps bools, integers and triggers. The current state is the last trigger for a second, else
-    /// Talk while Speak is set, else the name of a bool that is set, else Idle.
+    /// Talk while Speak is set, else the name of a bool that is set, else Idle. An event added under a
+    /// parameter calls its function on the object's scripts the next frame after that trigger is set
+    /// or that bool turns true, as the events of the clip that then starts would.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -26,12 +28,23 @@ namespace UnityEngine
         readonly Dictionary<string, int> ints = new Dictionary<string, int>();
         string lastTrigger;
         float triggerTime = float.NegativeInfinity;
+        readonly Dictionary<string, (string function, int argument)> events = new Dictionary<string, (string, int)>();
 
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        public void AddEvent(string parameter, string function, int argument) { events[parameter] = (function, argument); }
+        void RunEvent(string name)
+        {
+            if (!events.TryGetValue(name, out var e)) return;
+            Engine.Later(() =>
+            {
+                if (this == null) return;
+                foreach (var script in gameObject.GetComponents<MonoBehaviour>()) script.GetType().GetMethod(e.function)?.Invoke(script, new object[] { e.argument });
+            });
+        }
+        public void SetBool(string name, bool value) { if (value && !GetBool(name)) RunEvent(name); bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out var v) && v; }
         public void SetInteger(string name, int value) { ints[name] = value; }
         public int GetInteger(string name) { return ints.TryGetValue(name, out var v) ? v : 0; }
-        public void SetTrigger(string name) { lastTrigger = name; triggerTime = Time.time; }
+        public void SetTrigger(string name) { lastTrigger = name; triggerTime = Time.time; RunEvent(name); }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {

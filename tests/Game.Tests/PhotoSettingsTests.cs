@@ -116,19 +116,16 @@ public class PhotoSettingsTests : GameTest
     }
 
     [Fact]
-    public void AnimationEventsPlayPetSoundsAndThePetSpeaksOnlyWhenIdleAndQuiet()
+    public void TouchAndFlyTrainingPlayThePetSoundsAndThePetSpeaksOnlyWhenIdleAndQuiet()
     {
-        var sounds = PlacePet().GetComponentInChildren<PetSoundCall>();
-        var pet = sounds.GetComponent<PlayerController>();
+        var pet = PlacePet().GetComponentInChildren<PlayerController>();
         Host.Wait(1);
         Assert.True(pet.IsCanSpeak());
-        sounds.PlayActionAudio(1);
-        Assert.Contains("sound: PetYawn", Printed());
+        Printed();
+        Host.Tap(540, 1098);
+        Host.Frames(1);
+        Assert.Contains("sound: PetRoar", Printed());
         Assert.False(pet.IsCanSpeak());
-        Host.Wait(1.1f);
-        sounds.PlayEffect(0);
-        Assert.Contains("sound: PetFireBreath", Printed());
-        Assert.True(Find("Fire").GetComponent<ParticleSystem>().isPlaying);
         Host.Wait(1.1f);
 
         pet.SetSpeakState(true);
@@ -140,5 +137,12 @@ public class PhotoSettingsTests : GameTest
         Host.Click("Feed");
         Host.Wait(1.1f);
         Assert.False(pet.IsCanSpeak());
+
+        Host.Click("Feed/Close");
+        Host.Click("Train");
+        Host.Click("TrainFly");
+        Host.Frames(1);
+        Assert.Contains("sound: PetFireBreath", Printed());
+        Assert.True(Find("Fire").GetComponent<ParticleSystem>().isPlaying);
     }
 }
