@@ -119,13 +119,15 @@ public static class Host
         Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "--- {0} at {1:F1} s, coins {2}", SceneManager.activeScene, Time.time, PlayerPrefsKey.GetGameCoins()));
         foreach (var panel in panels.Where(p => p.activeInHierarchy))
         {
-            var texts = panel.GetComponentsInOwnPanel<Text>().Where(t => t.text.Length > 0).Select(t => t.name + " \"" + t.text + "\"")
+            var texts = panel.GetComponentsInOwnPanel<Text>().Where(t => t.text.Length > 0 && t.gameObject.activeInHierarchy).Select(t => t.name + " \"" + t.text + "\"")
                 .Concat(panel.GetComponentsInOwnPanel<Image>().Where(i => i.fillAmount < 1).Select(i => i.name + " " + Math.Round(i.fillAmount * 100) + "%"));
             var pressable = buttons.Where(b => b.Value.Any(e => e.button.activeInHierarchy && OwnPanel(e.button) == panel)).Select(b => b.Key);
             Console.WriteLine(panel.name + ": " + string.Join(", ", texts) + (pressable.Any() ? " | buttons: " + string.Join(", ", pressable) : ""));
         }
         var loose = buttons.Where(b => b.Value.Any(e => e.button.activeInHierarchy && OwnPanel(e.button) == null)).Select(b => b.Key);
         if (loose.Any()) Console.WriteLine("buttons: " + string.Join(", ", loose));
+        var pet = PlayerManager.Instance != null && PlayerManager.Instance.Player != null ? PlayerManager.Instance.Player.GetComponentInChildren<PetDressControl>() : null;
+        if (pet != null) Console.WriteLine("pet " + pet.name + ": HatPos " + Worn(pet.HatPos) + ", GlassPos " + Worn(pet.GlassPos));
         var cam = Camera.main;
         if (cam == null) return;
         foreach (var box in Engine.Objects.SelectMany(g => g.GetComponents<BoxCollider>()).Where(b => b.enabled))
@@ -134,6 +136,12 @@ public static class Host
             if (p.z > 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height)
                 Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "object {0} at {1:F0} {2:F0}", box.name, p.x, p.y));
         }
+    }
+
+    static string Worn(Transform anchor)
+    {
+        var worn = Enumerable.Range(0, anchor.childCount).Select(i => anchor.GetChild(i).name);
+        return worn.Any() ? string.Join(" ", worn) : "-";
     }
 
     static GameObject OwnPanel(GameObject go)

@@ -132,7 +132,7 @@ public static class Scenes
         ui.soundButtonSprite = new[] { Sprite("SoundOn"), Sprite("SoundOff") };
         var background = Image("Background", canvas, Sprite("BackgroundPortrait"));
 
-        var main = ui.Panel_Main = Panel("Panel_Main", canvas, true);
+        var main = ui.Panel_Main = Panel("Panel_Main", canvas);
         ui.playerNameTxt = Text("Name", main.transform);
         ui.playerTypeImg = Image("TypeImage", main.transform);
         ui.playerTypeTxt = Text("Type", main.transform);
@@ -151,6 +151,7 @@ public static class Scenes
         Button("CameraForward", ui.Panel_CameraList.transform, ui.CameraForwardClick);
         Button("CameraBehind", ui.Panel_CameraList.transform, ui.CameraBehindClick);
         ui.ButtonReset = Button("Reset", canvas, ui.ResetButton);
+        ui.ButtonReset.SetActive(false);
 
         ui.Panel_HideUI = Panel("Panel_HideUI", canvas);
         Button("ShowUI", ui.Panel_HideUI.transform, ui.ShowUI);
@@ -289,9 +290,6 @@ public static class Scenes
             shop.HatSprites.Add(Sprite(name));
             Image("Image", item.transform, shop.HatLockSprites[shop.HatLockSprites.Count - 1]);
         }
-        shop.BuyPriceText = Text("Price", panel.transform);
-        shop.WatchText = Text("WatchAds", panel.transform);
-        shop.UnLockText = Text("Unlock", panel.transform);
         shop.StateButtons = new[]
         {
             Button("Shop/Buy", panel.transform, shop.BuyClick),
@@ -300,6 +298,9 @@ public static class Scenes
             Button("Shop/Equip", panel.transform, shop.Equip),
             Button("Shop/UnEquip", panel.transform, shop.UnEquip),
         };
+        shop.BuyPriceText = Text("Price", shop.StateButtons[0].transform);
+        shop.WatchText = Text("WatchAds", shop.StateButtons[1].transform);
+        shop.UnLockText = Text("Unlock", shop.StateButtons[2].transform);
         shop.SelectCheck = Node("Check", panel.transform).transform;
         shop.SelectCheckPos = new Vector3(40, 40, 0);
         shop.SelectArrow = Node("Arrow", panel.transform).transform;
@@ -361,10 +362,10 @@ public static class Scenes
         game.clickNumTxt.gameObject.SetActive(false);
         game.UnlockPanel = Panel("Panel_ToyLocked", panel.transform);
         game.descriptTxt = Text("Message", game.UnlockPanel.transform, "Your pet must be older for this toy. Age needed:").gameObject;
-        game.unlockNumTxt = Text("Age", game.UnlockPanel.transform);
+        game.unlockNumTxt = Text("Age", game.descriptTxt.transform);
         game.unlockBtn = Node("Locked", game.UnlockPanel.transform);
-        game.priceTxt = Text("Price", game.UnlockPanel.transform);
         game.buyBtn = Button("Game/Buy", game.UnlockPanel.transform, game.BuyToy);
+        game.priceTxt = Text("Price", game.buyBtn.transform);
         int[,] toys = { { 5, 5, 0, 0 }, { 8, 8, 80, 0 }, { 10, 12, 0, 4 }, { 15, 20, 200, 8 } };
         game.toyItemTrans = new Transform[4];
         for (int i = 0; i < 4; i++)

@@ -102,6 +102,7 @@ public class BirthTests : GameTest
         Assert.True(PlayerPrefsKey.HaveSetPet);
         Assert.StartsWith(now.Year + "-" + now.DayOfYear + "-", PlayerPrefs.GetString("PetBornDay"));
         Assert.Equal("BornBaby/BornBaby_0", PlayerPrefsKey.PetLoadPath);
-        Assert.Equal("Rex", Text("Panel_Main", "Name"));
+        Assert.Null(Find("Panel_Main"));
+        Assert.False(Host.Click("Shop"));
     }
 }

@@ -172,6 +172,7 @@ public class CareTests : GameTest
         Host.Click("Game");
         Host.Click("Toy2");
         Assert.Equal("4", Text("Panel_ToyLocked", "Age"));
+        Assert.Null(Find("Price"));
         Host.Click("Toy1");
         Assert.Equal("80", Text("Panel_ToyLocked", "Price"));
         Host.Click("Game/Buy");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
 
@@ -76,8 +77,11 @@ public abstract class GameTest : IDisposable
         return null;
     }
 
+    /// <summary>The text at that path in the panel, else the one of that name on screen under it at any depth.</summary>
     protected static string Text(string panel, string name)
     {
-        return Find(panel).transform.Find(name).GetComponent<UnityEngine.UI.Text>().text;
+        var root = Find(panel).transform;
+        var text = root.Find(name) ?? Engine.Objects.FirstOrDefault(g => g.name == name && g.transform.IsChildOf(root))?.transform;
+        return text.GetComponent<UnityEngine.UI.Text>().text;
     }
 }

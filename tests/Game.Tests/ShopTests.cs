@@ -13,6 +13,7 @@ public class ShopTests : GameTest
         Host.Click("Skin/ElderSkin");
         Assert.Equal("Your pet must be 5 years old", Text("Panel_Shop", "Unlock"));
         Assert.NotNull(Find("Shop/Locked"));
+        Assert.Null(Find("Price"));
 
         Host.Click("Skin/RedSkin");
         Assert.Equal("150", Text("Panel_Shop", "Price"));
