@@ -169,7 +169,7 @@ public static class Scenes
         Button("Setting/Share", ui.Panel_Setting.transform, ui.ShareButtonClick);
         Button("Setting/Close", ui.Panel_Setting.transform, ui.HideSetting);
         ui.Panel_Left = Panel("Panel_Left", canvas);
-        Text("Message", ui.Panel_Left.transform, "Your pet has left. Bring it back (needs " + PlayerPrefsKey.RevivalCoin + " coins)?");
+        Text("Message", ui.Panel_Left.transform, "Your pet has left. Bring it back for " + PlayerPrefsKey.RevivalCoin + " coins?");
         Button("Left/BringBack", ui.Panel_Left.transform, ui.BringPetBack);
         Button("Left/ReRoll", ui.Panel_Left.transform, ui.ReRoll);
 

@@ -679,9 +679,9 @@ public class ARSceneUI : MonoBehaviour {
     }
 
     public void BringPetBack() {
-        // Having enough coins revives the pet and restarts its birth time; the revival price is
-        // only checked here.
+        // Having enough coins revives the pet for the revival price and restarts its birth time.
         if (PlayerPrefsKey.GetGameCoins() >= PlayerPrefsKey.RevivalCoin) {
+            PlayerPrefsKey.AddGameCoins(-PlayerPrefsKey.RevivalCoin);
             PlayerPrefsKey.PetBornTime = "Time";
             DontDestroyAR.Instance.ShowARController();
             Panel_Left.SetActive(false);

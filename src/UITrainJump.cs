@@ -114,20 +114,28 @@ public class UITrainJump : MonoBehaviour
         {
             Debug.Log("GameEnd");
             CancelInvoke("VideoCountDown");
-            videoPanel.SetActive(false);
-            EndPanel.SetActive(true);
+            GameEnd();
+        }
+    }
 
-            scoreTxt.text = currentScore.ToString();
-            // The best score is kept in PlayerPrefs under "PetTrainJump", defaulting to 0.
-            if (currentScore > PlayerPrefs.GetInt("PetTrainJump", 0))
-            {
-                PlayerPrefs.SetInt("PetTrainJump", currentScore);
-                bestScoreTxt.text = currentScore.ToString();
-            }
-            else
-            {
-                bestScoreTxt.text = PlayerPrefs.GetInt("PetTrainJump", 0).ToString();
-            }
+    /// <summary>
+    /// Opens the end panel with the round's score and the best.
+    /// </summary>
+    void GameEnd()
+    {
+        videoPanel.SetActive(false);
+        EndPanel.SetActive(true);
+
+        scoreTxt.text = currentScore.ToString();
+        // The best score is kept in PlayerPrefs under "PetTrainJump", defaulting to 0.
+        if (currentScore > PlayerPrefs.GetInt("PetTrainJump", 0))
+        {
+            PlayerPrefs.SetInt("PetTrainJump", currentScore);
+            bestScoreTxt.text = currentScore.ToString();
+        }
+        else
+        {
+            bestScoreTxt.text = PlayerPrefs.GetInt("PetTrainJump", 0).ToString();
         }
     }
 
@@ -154,8 +162,7 @@ public class UITrainJump : MonoBehaviour
                     else
                     {
                         Debug.Log("游戏结束");
-                        videoPanel.SetActive(false);
-                        EndPanel.SetActive(true);
+                        GameEnd();
                     }
                 }
             });
@@ -227,6 +234,7 @@ public class UITrainJump : MonoBehaviour
     public void Restart()
     {
         isJump = false;
+        currentScore = 0;
         currentHeartNum = MaxHeart;
         for (int i = 0; i < hearts.Length; i++)
         {

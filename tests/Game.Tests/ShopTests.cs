@@ -85,6 +85,7 @@ public class ShopTests : GameTest
         PlayerPrefs.SetInt("GameCoins", PlayerPrefsKey.RevivalCoin);
         Host.Click("Left/BringBack");
         Assert.Null(Find("Panel_Left"));
+        Assert.Equal(0, PlayerPrefsKey.GetGameCoins());
         Assert.StartsWith(DateTime.Now.Year + "-" + DateTime.Now.DayOfYear + "-", PlayerPrefsKey.PetBornTime);
         Host.Tap(540, 960);
         Assert.NotNull(PlayerManager.Instance.Player);

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 public class TrainTests : GameTest
@@ -119,6 +120,18 @@ public class TrainTests : GameTest
         Assert.Equal("3", Text("Panel_JumpEnd", "Score"));
         Assert.Equal("3", Text("Panel_JumpEnd", "Best"));
         Assert.Equal(3, PlayerPrefs.GetInt("PetTrainJump"));
+
+        Host.Click("Jump/Restart");
+        jumpBetween(0, 0.1f);
+        for (int miss = 0; miss < 3; miss++)
+        {
+            Host.Wait(2.3f);
+            jumpBetween(0.7f, 2);
+        }
+        Advertisement.TestResult = ShowResult.Skipped;
+        Host.Click("Jump/Continue");
+        Assert.Equal("2", Text("Panel_JumpEnd", "Score"));
+        Assert.Equal("3", Text("Panel_JumpEnd", "Best"));
     }
 
     [Fact]
