@@ -1,7 +1,7 @@
 // Stand-in for Unity's animation, audio, particles, renderers, textures and webcams. Not the real
-// engine: nothing is drawn or heard; the Animator keeps its parameters and runs its clips' events, sounds played are printed,
-// particles keep their emission, a screen capture is a blank image and the device has a front and
-// a back camera.
+// engine: nothing is drawn or heard; the Animator keeps its parameters and runs its clips' events,
+// sounds played are printed, particles keep their emission, a screen capture is a blank image and
+// the device has a front and a back camera.
 using System;
 using System.Collections.Generic;
 using System.IO;
