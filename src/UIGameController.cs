@@ -76,6 +76,7 @@ public class UIGameController : MonoBehaviour
     private bool IsBack; //判断是否达到玩家的位置
     private bool IsJump; //玩家会跳跃
     private bool IsBackIdle; //判断玩具返回 :游戏外点击，游戏结束，使玩具的运动退到idle中。
+    private bool IsClick; //Update中记下的点击，留给下一次FixedUpdate
     private Vector3 speed; //正抛运动的速度vector3
     private Vector3 Gravity; //重力加速度
     private float dTime;
@@ -151,6 +152,11 @@ public class UIGameController : MonoBehaviour
     /// <param name="_toyId"></param>
     void LoadToy(int _toyId)
     {
+        if (currentToy != null) //上一个玩具还在运动：停下它的进度环，结束它这一局
+        {
+            ballPrograssCircle.DOKill();
+            GameEnd();
+        }
         downObj.SetActive(false);
         crystalObj.SetActive(false);
         ballPrograssObj.SetActive(true);//可见
@@ -185,11 +191,23 @@ public class UIGameController : MonoBehaviour
 
 	}
 /// <summary>
+/// A tap is noted in Update, so a frame with no physics step does not lose it.
+/// </summary>
+void Update()
+{
+	if (Input.GetMouseButtonDown(0))
+	{
+		IsClick = true;
+	}
+}
+/// <summary>
 /// The flight runs in FixedUpdate and uses fixedDeltaTime, so the path does not depend on frame
 /// rate.
 /// </summary>
 void FixedUpdate()
 {
+	bool click = IsClick;
+	IsClick = false;
 	if (!IsMove)
 	{
 		return;
@@ -201,7 +219,7 @@ void FixedUpdate()
 	}
 
 	//进度条局域调整之后：背景灵动圆环的大小等于Player之后，触发点击事件；
-	if (Input.GetMouseButtonDown(0) && IsBack)
+	if (click && IsBack)
 	{
 		//玩具到达玩家位置    //在过程中，点击，要是目标点的scale大小1.5f之前,    
 

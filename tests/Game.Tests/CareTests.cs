@@ -27,13 +27,11 @@ public class CareTests : GameTest
         }
     }
 
-    /// <summary>The toy game reads taps in FixedUpdate (50 Hz), so a tap whose down-frame has no fixed step goes unheard; tap again.</summary>
-    static void TapToy(GameObject ring)
+    /// <summary>One tap on the thrown toy; the toy game hears it at the next physics step, which may come a frame after the lift.</summary>
+    static void TapToy()
     {
-        for (int i = 0; i < 2 && ring.activeInHierarchy; i++)
-        {
-            Host.Tap(540, 960);
-        }
+        Host.Tap(540, 960);
+        Host.Frames(1);
     }
 
     /// <summary>Keeps the finger down at a point (Host.Drag lifts at its end, so a hold cannot go on into a move).</summary>
@@ -185,11 +183,11 @@ public class CareTests : GameTest
         for (int catches = 1; catches <= 2; catches++)
         {
             FramesUntil(() => ring.activeInHierarchy && ring.transform.localScale.x < 0.75f);
-            TapToy(ring);
+            TapToy();
             Assert.Equal(catches.ToString(), Text("Panel_Game", "Catches"));
         }
         FramesUntil(() => ring.activeInHierarchy && ring.transform.localScale.x < 1);
-        TapToy(ring);
+        TapToy();
         Assert.Equal("2", Text("Panel_Game", "Catches"));
         Assert.Null(Find("BallProgress"));
         Host.Wait(1.5f);
@@ -268,8 +266,11 @@ public class CareTests : GameTest
         Assert.Equal(200, PlayerPrefsKey.GetGameCoins());
 
         Host.Click("Toy0");
+        Host.Wait(3.5f);
+        Host.Click("Toy0");
+        Assert.Single(Engine.Objects, g => g.name == "Toy0(Clone)");
         FramesUntil(() => ring.activeInHierarchy && ring.transform.localScale.x < 0.75f);
-        TapToy(ring);
+        TapToy();
         Host.Wait(8);
         Assert.Null(Find("Toy0(Clone)"));
         Assert.Equal(new[] { 1, 1, 3 }, CoinValues());
