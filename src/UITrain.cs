@@ -174,7 +174,7 @@ public class UITrain : MonoBehaviour
         Panel_Main.SetActive(true);
         Panel_Common.SetActive(false);
 
-        if(CurrentTime > PlayerPrefsKey.BestTrainTime)
+        if(PlayerPrefsKey.BestTrainTime == 0 || CurrentTime < PlayerPrefsKey.BestTrainTime)
         {
             NewRecord.SetActive(true);
             PlayerPrefsKey.BestTrainTime = CurrentTime;

@@ -63,7 +63,7 @@ public class UITrainJump : MonoBehaviour
             hearts[i].SetActive(true);
         }
         playerAnim.SetInteger("TrainJump", 1);
-        playerTrainTrans.eulerAngles = startPos - Vector3.up * 90;
+        playerTrainTrans.eulerAngles = startRotate - Vector3.up * 90;
         currentTween = playerTrans.DORotate(playerTrainTrans.eulerAngles, 1);
 
         currentScore = 0;
@@ -172,7 +172,7 @@ public class UITrainJump : MonoBehaviour
 
     public void Jump()
     {
-        if (isJump)
+        if (isJump || currentHeartNum <= 0)
         {
             return;
         }

@@ -30,9 +30,9 @@ public class TrainTests : GameTest
     }
 
     [Fact]
-    public void TwentyHitsEndTheFlyRunAndALongerTimeIsTheNewRecord()
+    public void TwentyHitsEndTheFlyRunAndAShorterTimeIsTheNewRecord()
     {
-        PlacePet(() => PlayerPrefsKey.BestTrainTime = 3);
+        PlacePet(() => PlayerPrefsKey.BestTrainTime = 30);
         Host.Click("Train");
         Host.Click("TrainFly");
         Host.Click("Fly/HideTip");
@@ -78,9 +78,12 @@ public class TrainTests : GameTest
     [Fact]
     public void JumpsScoreByTheHandleMissesCostHeartsAndTheCountdownSavesTheBest()
     {
-        PlacePet();
+        var model = PlacePet().GetComponentInChildren<Animator>().transform;
+        var facing = model.eulerAngles;
         Host.Click("Train");
         Host.Click("TrainJump");
+        Host.Wait(1.1f);
+        Assert.InRange(Quaternion.Angle(model.rotation, Quaternion.Euler(facing - Vector3.up * 90)), 0, 1);
         var handle = Find("Handle").transform;
         Action<float, float> jumpBetween = (min, max) =>
         {
@@ -106,6 +109,10 @@ public class TrainTests : GameTest
         jumpBetween(0.7f, 2);
         Assert.Null(Find("Heart1"));
         Assert.Equal("5", Text("Panel_JumpContinue", "CountDown"));
+        Host.Wait(2.2f);
+        Printed();
+        Host.Click("Jump/Jump");
+        Assert.DoesNotContain("sound: Jump", Printed());
 
         Host.Click("Jump/Continue");
         Assert.Contains("ad: video rewardedVideoTalkingDragon Finished", Printed());
