@@ -88,6 +88,7 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component, new() { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
+            if (type == typeof(Component)) return null; // as in Unity, the base type cannot be added
             var c = AddInternal((Component)Activator.CreateInstance(type));
             if (c is MonoBehaviour mb) Engine.behaviours.Add(mb);
             Engine.Refresh(this);

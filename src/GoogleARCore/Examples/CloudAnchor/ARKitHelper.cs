@@ -25,16 +25,16 @@ namespace GoogleARCore.Examples.CloudAnchor
         }
 
         /// <summary>
-        /// Creates a local anchor object at the given pose and returns the component added to it.
+        /// Creates a local anchor object at the given pose and returns its transform.
         /// </summary>
         /// <param name="pose">The pose at which to create the anchor.</param>
-        /// <returns>The component added to the created local anchor.</returns>
+        /// <returns>The transform of the created local anchor.</returns>
         public Component CreateAnchor(Pose pose)
         {
             // The object is created at the scene root with no parent, so the pose is applied in
             // world space.
             var anchorObject = new GameObject("User Anchor");
-            var anchorTransform = anchorObject.AddComponent<Component>();
+            var anchorTransform = anchorObject.transform;
             anchorObject.transform.position = pose.position;
             anchorObject.transform.rotation = pose.rotation;
             return anchorTransform;
