@@ -17,12 +17,13 @@ public class DontDestroyAR : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        Instance = this;
         DontDestroyOnLoad(gameObject);
         if (FindObjectsOfType(GetType()).Length > 1)
         {
             Destroy(gameObject);
+            return;
         }
+        Instance = this;
     }
 
     public void HideArItem()
