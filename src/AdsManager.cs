@@ -121,6 +121,7 @@ public class AdsManager : Singleton<AdsManager>
         if (interstitial != null)
         {
             interstitial.Destroy();
+            interstitial = null;
         }
     }
 

@@ -266,9 +266,8 @@ public class CamerControl : MonoBehaviour
         switch (Application.platform)
         {
             case RuntimePlatform.Android:
-                // The timestamp uses a 12-hour clock without AM/PM, so morning and evening shots
-                // taken at the same clock time share a name.
-                string filename = "Screenshot-" + System.DateTime.Now.ToString("yy-MM-dd-hh-mm-ss");
+                // The timestamp uses a 24-hour clock, so shots of one day differ by the second.
+                string filename = "Screenshot-" + System.DateTime.Now.ToString("yy-MM-dd-HH-mm-ss");
                 AGGallery.SaveImageToGallery(image, filename, "Goodies", ImageFormat.PNG);
                 break;
             default:

@@ -37,6 +37,7 @@ public class ReLoadPetObject : MonoBehaviour {
                 DestroyImmediate(currentPet);
             }
             currentPet = currentObject;
+            currentPetPath = petPath;
         }
     }
 }

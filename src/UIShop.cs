@@ -637,9 +637,8 @@ public class UIShop : MonoBehaviour
         ScrollHat.SetActive(true);
         ScrollCoin.SetActive(false);
         string texPath = PlayerPrefs.GetString("PetSkinPath", string.Empty);
-        // Because of this guard, only the Material pet is restored here; the Prefab branch below
-        // never runs.
-        if (!string.IsNullOrEmpty(texPath) && loadType == PetLoadType.Material)
+        // The saved skin is put back, as a material or as a reloaded pet.
+        if (!string.IsNullOrEmpty(texPath))
         {
             if (loadType == PetLoadType.Material)
             {
