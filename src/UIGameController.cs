@@ -152,11 +152,9 @@ public class UIGameController : MonoBehaviour
     /// <param name="_toyId"></param>
     void LoadToy(int _toyId)
     {
-        if (currentToy != null) //上一个玩具还在运动：停下它的进度环，结束它这一局
-        {
-            ballPrograssCircle.DOKill();
-            GameEnd();
-        }
+        //上一个玩具还在运动时：停下它的进度环，结束它这一局（GameEnd只处理还在的玩具）
+        ballPrograssCircle.DOKill();
+        GameEnd();
         downObj.SetActive(false);
         crystalObj.SetActive(false);
         ballPrograssObj.SetActive(true);//可见
